@@ -2,6 +2,7 @@ using System;
 using Assets;
 using Assets.Scripts;
 using Assets.Scripts.Achievements;
+using StatsSettings = Assets.Scripts.StatsSettings;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Assets.Scripts;
 using Assets.Scripts.Store;
-using Assets.Scripts.CatDefenderControllers;
 using UnityEngine;
 using UnityEngine.UI;
 

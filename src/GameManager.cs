@@ -2,6 +2,7 @@ using Assets.Scripts;
 using Assets.Scripts.Achievements;
 using Assets.Scripts.Store;
 using Assets.Scripts.XMLEntities;
+using StatsSettings = Assets.Scripts.StatsSettings;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -114,6 +115,7 @@ public class GameManager : MonoBehaviour
     private void Start()
     {
         _achievementMask.SetActive(false);
+        LoadGame();
     }
 
     /// <summary>
@@ -428,6 +430,63 @@ public class GameManager : MonoBehaviour
         catch (System.Exception)
         {
         }      
+    }
+
+    /// <summary>
+    /// Starts the match from the saved file of this level or of survival when there is one, else
+    /// from the level's own file; survival with no save starts empty. A level whose tutorial was
+    /// not shown yet stays stopped, with the cat hidden, until the tutorial's last page; otherwise
+    /// the tutorial board is removed.
+    /// </summary>
+    private void LoadGame()
+    {
+        string fileName = IsSurvival ? (Helper.GetSurvivalXMLPath()) : (Helper.GetLevelXMLPath(LevelNumber));
+        Level level = System.IO.File.Exists(fileName) ? XMLHelper.DeserializeObject<Level>(fileName) : null;
+        if (level == null && !IsSurvival)
+        {
+            level = XMLHelper.DeserializeFromResources<Level>("Levels/level" + LevelNumber);
+        }
+        IsGameStopped = false;
+        Transform tutorial = GameObject.Find("InfoBox").transform.Find("Tutorial");
+        if (level != null)
+        {
+            Defender catDefender = SceneObjectsKeeper.Singleton.CatDefender;
+            InitMaxLevelScore(level.MaxLevelScore);
+            Score = level.CurrentScore;
+            FightScene = level.Background;
+            PlayerPrefsManager.SetFightScene((FightSceneEnum)level.Background);
+            catDefender.MaxCatHealth = level.CatLives;
+            catDefender.Health = level.CurrentCatLives;
+            if (level.CurrentCatPosition != default(Vector3))
+            {
+                catDefender.transform.position = level.CurrentCatPosition;
+            }
+            catDefender.CurrentAmmo[(int)CannonShot.ChainShot].Quantity = level.ChainShot;
+            catDefender.CurrentAmmo[(int)CannonShot.GrapeShot].Quantity = level.GrapeShot;
+            catDefender.CurrentAmmo[(int)CannonShot.ShrapnelShell].Quantity = level.ShrapnelShell;
+            catDefender.CurrentAmmo[(int)CannonShot.ChainShot].Progress = level.ChainShotPick;
+            catDefender.CurrentAmmo[(int)CannonShot.ShrapnelShell].Progress = level.ShrapnelShellPick;
+            catDefender.CurrentAmmo[(int)CannonShot.GrapeShot].Progress = level.GrapeShotPick;
+            foreach (var ammo in catDefender.CurrentAmmo)
+            {
+                ammo.RedrawTextComponent();
+            }
+            catDefender.UpdateProgressHealth();
+            catDefender.UpdateScore();
+            GetWaveController.GenerateMouseCount = level.SurvivalMouseCount;
+            FindObjectOfType<ButtonHandling>().SelectAmmoTypeInicialize(level.SelectedWeapon);
+            GetWaveController.IniticalizeWaves(level.Waves);
+            if (!IsSurvival && !PlayerPrefsManager.WasTutorialShown(LevelNumber) && level.Informations.Count > 0)
+            {
+                level.Informations.Sort(new InformationItemById());
+                tutorial.GetComponent<Assets.Scripts.Boards.TutorialBoard>().levelInformation = level.Informations;
+                tutorial.gameObject.SetActive(true);
+                catDefender.gameObject.SetActive(false);
+                IsGameStopped = true;
+                return;
+            }
+        }
+        Destroy(tutorial.gameObject);
     }
 
     public void UserIsLeavingGame()

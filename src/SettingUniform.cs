@@ -118,7 +118,7 @@ public class SettingUniform : MonoBehaviour
         {
             foreach (StoreProduct product in MiceInvasionStore.Instance.GetProducts)
             {
-                if ((isMouseUniform && ((product.LocalID == ProductSpriteEnum.MiceKyivskij && uniformType == 1)
+                if ((isMouseUniform && ((product.LocalID == ProductSpriteEnum.MiceItalian && uniformType == 1)
                     || (product.LocalID == ProductSpriteEnum.MiceWalkdeck && uniformType == 2)
                     || (product.LocalID == ProductSpriteEnum.MiceWurzbourg && uniformType == 3)))
                     || (!isMouseUniform && ((product.LocalID == ProductSpriteEnum.CatFrench && uniformType == 1)

@@ -136,10 +136,10 @@ public class WaveGroupManager : MonoBehaviour
             this.gameObject.SetActive(false);
         }
 
-        if (GroupState == MouseState.Idling)
+        if (GroupState == MouseState.Idling || GroupState == MouseState.Walking)
         {
-            // Only an idling group moves down; shooting and standing groups hold their position
-            // until every child reports that it has finished.
+            // Only a walking or idling group moves down; shooting and standing groups hold their
+            // position until every child reports that it has finished.
             ThisTransform.Translate(Vector2.down * 2 * Time.deltaTime);
 
         }

@@ -7,7 +7,7 @@ namespace Assets.Scripts
     /// Helpers that set text, sprites and colours on UI components; each silently does nothing when
     /// the child or component is absent.
     /// </summary>
-    public class GameObjectHelper
+    public static class GameObjectHelper
     {
         /// <summary>
         /// The localized value comes first and additionalText is appended unchanged, e.g. for
@@ -22,7 +22,7 @@ namespace Assets.Scripts
             }
         }
 
-        public static void SetObjectChildText(GameObject gameObject, string localizationKey, string textName)
+        public static void SetObjectChildText(this GameObject gameObject, string localizationKey, string textName)
         {
             Transform txtTransform = gameObject.transform.Find(textName);
             if (txtTransform != null)
@@ -64,7 +64,7 @@ namespace Assets.Scripts
         /// imageName is a Transform.Find path relative to gameObject, so nested names like "A/B"
         /// work.
         /// </summary>
-        public static void SetObjectChildImage(GameObject gameObject, Sprite sprite, string imageName, Color32? color = null)
+        public static void SetObjectChildImage(this GameObject gameObject, Sprite sprite, string imageName, Color32? color = null)
         {
             Transform dImage = gameObject.transform.Find(imageName);
             if (dImage != null)

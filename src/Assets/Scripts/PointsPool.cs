@@ -20,8 +20,8 @@ namespace Assets.Scripts
         private void OnEnable()
         {
             Color color = Color.white;
-            // On the day castle scene the text is black instead of white.
-            if (GameManager.FightScene == (int)FightSceneEnum.CastleDay)
+            // On the kitchen scene the text is black instead of white.
+            if (GameManager.FightScene == (int)FightSceneEnum.Kitchen)
             {
                 color = Color.black;
             }

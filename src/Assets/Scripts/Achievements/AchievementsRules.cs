@@ -3,6 +3,7 @@ using System;
 
 namespace Assets.Scripts.Achievements
 {
+using AchievementsEnum = global::AchievementsEnum;
 /// <summary>
 /// Single instance holding the fulfilled flags and running totals. Kill and shot totals reach
 /// PlayerPrefs only in EndOfGame.

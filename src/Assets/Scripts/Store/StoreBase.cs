@@ -86,27 +86,27 @@ namespace Assets.Scripts.Store
             {
                 case ProductSpriteEnum.CatFrench:
                     {
-                        PlayerPrefsManager.CatUniform = (int)CatType.French;
+                        PlayerPrefsManager.CatUniform = (int)CatUniformEnum.French02;
                         break;
                     }
                 case ProductSpriteEnum.CatHanover:
                     {
-                        PlayerPrefsManager.CatUniform = (int)CatType.Hanover;
+                        PlayerPrefsManager.CatUniform = (int)CatUniformEnum.Hanover;
                         break;
                     }
                 case ProductSpriteEnum.MiceItalian:
                     {
-                        PlayerPrefsManager.MouseUniform = (int)MouseUniformType.Italian;
+                        PlayerPrefsManager.MouseUniform = (int)MouseUniformEnum.Italian;
                         break;
                     }
                 case ProductSpriteEnum.MiceWalkdeck:
                     {
-                        PlayerPrefsManager.MouseUniform = (int)MouseUniformType.Walkdeck;
+                        PlayerPrefsManager.MouseUniform = (int)MouseUniformEnum.Walkdeck;
                         break;
                     }
                 case ProductSpriteEnum.MiceWurzbourg:
                     {
-                        PlayerPrefsManager.MouseUniform = (int)MouseUniformType.Wurzbourg;
+                        PlayerPrefsManager.MouseUniform = (int)MouseUniformEnum.Wurzbourg;
                         break;
                     }
                 case ProductSpriteEnum.Shell:

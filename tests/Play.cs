@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Achievements;
+using Assets.Scripts.Store;
+using Example;
+using Soomla.Store;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>A fresh player: a new data folder, no preferences, a fresh engine and game state,
+    /// and the host that the commands go through.</summary>
+    public sealed class Play : IDisposable
+    {
+        private readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        private readonly StringWriter log = new StringWriter();
+        private readonly Host host;
+
+        public Play()
+        {
+            Directory.CreateDirectory(data);
+            Environment.SetEnvironmentVariable("GAME_DATA", data);
+            Environment.SetEnvironmentVariable("GAME_SEED", "7");
+            Engine.Reset();
+            PlayerPrefs.DeleteAll();
+            StoreInventory.Reset();
+            foreach (Type type in new[] { typeof(AchievementsRules), typeof(MiceInvasionStore), typeof(GameCenter) })
+            {
+                type.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            }
+            typeof(GameManager).GetField("_scoreModifierValue", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
+            GameManager.IsSurvival = true;
+            GameManager.LevelNumber = -1;
+            GameManager.FightScene = 2;
+            GameManager.IsGameStopped = false;
+            GameManager.Score = 0;
+            host = new Host(log);
+        }
+
+        public string DataFolder { get { return data; } }
+
+        /// <summary>Runs the commands and returns what they printed.</summary>
+        public string Run(params string[] commands)
+        {
+            int start = log.GetStringBuilder().Length;
+            foreach (string command in commands)
+            {
+                host.Execute(command);
+            }
+            string printed = log.ToString().Substring(start);
+            Assert.DoesNotContain("Exception in", printed);
+            Assert.DoesNotContain("error:", printed);
+            return printed;
+        }
+
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.Split(new[] { '/' }, 2);
+            GameObject root = Engine.RootObjects.First(r => r.name == parts[0]);
+            return parts.Length == 1 ? root : root.transform.Find(parts[1]).gameObject;
+        }
+
+        public static T Get<T>(string path)
+        {
+            return Find(path).GetComponent<T>();
+        }
+
+        public void Dispose()
+        {
+            host.Dispose();
+            Engine.Reset();
+            if (Directory.Exists(data))
+            {
+                Directory.Delete(data, true);
+            }
+        }
+    }
+}
