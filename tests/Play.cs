@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts;
 using Assets.Scripts.Achievements;
 using Assets.Scripts.Store;
 using Example;
@@ -20,6 +22,7 @@ namespace Tests
         private readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         private readonly StringWriter log = new StringWriter();
         private readonly Host host;
+        private int read;
 
         public Play()
         {
@@ -44,18 +47,43 @@ namespace Tests
 
         public string DataFolder { get { return data; } }
 
-        /// <summary>Runs the commands and returns what they printed.</summary>
+        /// <summary>Everything printed so far.</summary>
+        public string Log { get { return log.ToString(); } }
+
+        /// <summary>Runs the commands and returns what was printed since the last run.</summary>
         public string Run(params string[] commands)
         {
-            int start = log.GetStringBuilder().Length;
             foreach (string command in commands)
             {
                 host.Execute(command);
             }
-            string printed = log.ToString().Substring(start);
+            string printed = log.ToString().Substring(read);
+            read = log.GetStringBuilder().Length;
             Assert.DoesNotContain("Exception in", printed);
             Assert.DoesNotContain("error:", printed);
             return printed;
+        }
+
+        /// <summary>The result board or the rate-us board is up.</summary>
+        public static bool FightEnded
+        {
+            get { return Find("InfoBox/ResultBoard").activeSelf || Find("InfoBox").transform.Find("RateUsBoard") != null; }
+        }
+
+        /// <summary>Every 13 frames, taps under the lowest standing mouse (while shots last), until
+        /// the fight ends, the frames run out or until says so.</summary>
+        public void Fight(int shots = int.MaxValue, int maxFrames = 40000, Func<bool> until = null)
+        {
+            for (int frame = 0; frame < maxFrames && !FightEnded && (until == null || !until()); frame += 13)
+            {
+                Attacker target = SceneObjectsKeeper.Singleton.Waves.SelectMany(w => w.GetWaveAttackers)
+                    .Where(a => a.CurrentState != MouseState.Running).OrderBy(a => a.transform.position.y).FirstOrDefault();
+                if (target != null && shots-- > 0)
+                {
+                    Run("tap " + target.transform.position.x.ToString(CultureInfo.InvariantCulture) + " 3");
+                }
+                Run("frames 12");
+            }
         }
 
         public static GameObject Find(string path)

@@ -197,6 +197,7 @@ namespace UnityEngine
             bool wasBuilding = building;
             building = true;
             GameObject copy = Clone(source, map);
+            copy.name = source.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map.Where(p => p.Key is Component).ToList())
             {
                 CopyFields(pair.Key, pair.Value, map);

@@ -27,7 +27,7 @@ public class AchievementsRules
 		//Get some statistics from PlayerPrefs (sums, and count of the levels)
 		killedEnemies = PlayerPrefsManager.KilledCount;
 		firedCount = PlayerPrefsManager.FiredCount;
-		finishedLevels = new int[GameManager.NumberOfLevels];
+		finishedLevels = new int[GameManager.NumberOfLevels - 1];
 		// Levels are numbered from 1; the stars for level i are kept at index i-1.
 		for (int i = 1; i < GameManager.NumberOfLevels; i++) {
 			finishedLevels[i-1] = PlayerPrefsManager.GetStarsForLevelCompletion(i);
@@ -122,7 +122,7 @@ public class AchievementsRules
 				AchievementFullFilled(AchievementsEnum.ThreeStars);
 			
 			//Encount newly finished level
-			finishedLevels[GameManager.NumberOfLevels-1] = stars;
+			finishedLevels[GameManager.LevelNumber-1] = stars;
 			
 			bool allStars = true;
 			bool allFinished = true;
