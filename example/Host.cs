@@ -89,11 +89,11 @@ namespace Example
                     break;
                 case "click":
                     Find(argument, true).GetComponent<Button>().onClick.Invoke();
-                    Engine.Settle();
+                    Engine.Frame();
                     break;
                 case "set":
                     Set(Find(argument, true), string.Join(" ", words.Skip(2)));
-                    Engine.Settle();
+                    Engine.Frame();
                     break;
                 case "level":
                     int level = int.Parse(argument, CultureInfo.InvariantCulture);

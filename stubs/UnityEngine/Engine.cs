@@ -455,14 +455,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Runs the coroutine to its next wait; a WWW it yields is already done.</summary>
         private static bool Step(Routine routine)
         {
             try
             {
-                if (!routine.body.MoveNext())
+                do
                 {
-                    return false;
+                    if (!routine.body.MoveNext())
+                    {
+                        return false;
+                    }
                 }
+                while (routine.body.Current is WWW);
             }
             catch (Exception e)
             {
