@@ -24,6 +24,10 @@ public class MusicManager : MonoBehaviour
 
     void Start()
     {
+        if (instance != this)
+        {
+            return;
+        }
         SetVolume(PlayerPrefsManager.Volume);
         MusicChanged(PlayerPrefsManager.Music);
     }
