@@ -44,6 +44,7 @@ namespace Example
             {
                 Execute(line);
             }
+            Engine.Quit();
         }
 
         public void Execute(string line)

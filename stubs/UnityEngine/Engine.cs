@@ -126,6 +126,16 @@ namespace UnityEngine
             while (toDestroy.Count > 0 || sceneToLoad != null);
         }
 
+        /// <summary>The player closes the game: OnApplicationQuit, then the preferences are written.</summary>
+        public static void Quit()
+        {
+            foreach (MonoBehaviour b in Running())
+            {
+                Send(b, "OnApplicationQuit");
+            }
+            PlayerPrefs.Save();
+        }
+
         /// <summary>Destroys every object, kept ones too, and forgets timers: a fresh player.</summary>
         public static void Reset()
         {
