@@ -278,13 +278,19 @@ namespace Tests
         {
             using (var play = new Play())
             {
-                play.Run("scene SelectBackgroundScene", "click Canvas/ButtonContainer/button_1");
+                play.Run("scene SelectBackgroundScene", "click Canvas/ButtonContainer/button_1", "tap 1 3", "frames 100");
+                Assert.Equal(85, GameManager.UpdateScore(100));
+                Defender cat = SceneObjectsKeeper.Singleton.CatDefender;
+                Play.Get<MouseShotPool>("MouseProjectiles").Fire(cat.transform.position + new Vector3(0, 1.5f, 0), 30);
+                play.Run("frames 10");
+                Assert.Equal(70, cat.Health);
+                Assert.Equal(65, GameManager.UpdateScore(100));
                 GameManager.AddScoreModifier(ScoreModifierEnum.MissedShot);
                 GameManager.AddScoreModifier(ScoreModifierEnum.MultiKill);
                 Assert.Equal(95, GameManager.UpdateScore(100));
                 Assert.Equal(100, GameManager.UpdateScore(100));
                 Assert.Equal(5, GameManager.UpdateScore(2));
-                Assert.Equal("200", Play.Get<Text>("InfoBox/Score").text);
+                Assert.Equal("350", Play.Get<Text>("InfoBox/Score").text);
 
                 GameManager.InitMaxLevelScore(1000);
                 Assert.Equal(3, GameManager.StarsReceived(1700));

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,6 +23,10 @@ namespace Tests
                 Assert.True(GameCenter.Instance.GetIsSignedIn);
                 Assert.True(PlayerPrefsManager.AutomaticSignIn);
                 Assert.False(PlayerPrefsManager.ShowSignInPage);
+
+                Engine.Reset();
+                typeof(GameCenter).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                Assert.True(GameCenter.Instance.GetIsSignedIn);
             }
             using (var play = new Play())
             {
