@@ -1,7 +1,6 @@
 // The host's scene table. Each scene builds only the objects its scripts look up or are given in
 // the inspector, wired as the scene would wire them (buttons and sliders to the scripts' public
 // methods); prefabs are built as assets.
-using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

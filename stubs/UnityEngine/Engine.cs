@@ -42,6 +42,7 @@ namespace UnityEngine
         {
             get { return Objects.Where(g => g.transform.parent == null).ToList(); }
         }
+
         private static readonly List<Object> toDestroy = new List<Object>();
         private static readonly List<Timer> timers = new List<Timer>();
         private static readonly List<Routine> routines = new List<Routine>();
