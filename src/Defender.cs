@@ -75,6 +75,10 @@ public class Defender : MonoBehaviour
         {
             ammo.Quantity--;
             ammo.RedrawTextComponent();
+            if (shot == CannonShot.Shell)
+            {
+                PlayerPrefsManager.ShellQuantity = ammo.Quantity;
+            }
         }
         AchievementsRules.Instance.ShellFired(shot);
         PlayerPrefsManager.UnlockWeapon(shot);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Records the fight as a replay when recording is on and the device supports it; at the end the
-/// replay board is shown for a recording that was made.
+/// recording stops and the replay board is shown for a recording that was made.
 /// </summary>
 public class EveryplayRecording : MonoBehaviour
 {
@@ -28,6 +28,7 @@ public class EveryplayRecording : MonoBehaviour
 
     public void ShowBoard()
     {
+        StopRecording();
         if (_recorded)
         {
             ReplayBoard.SetActive(true);

@@ -123,7 +123,7 @@ public class HelpController : MonoBehaviour {
                     GameObjectHelper.SetObjectChildTextWithoutLocalization(newItem, stats.Damage + " / " + stats.SecondaryDamage, "InfoContainer/InfoIcon1/Text");
                     GameObjectHelper.SetObjectChildTextWithoutLocalization(newItem, stats.Reload.ToString(), "InfoContainer/InfoIcon2/Text");
                     // Distance is shown as a percentage, so 1.5 displays as "150%".
-                    GameObjectHelper.SetObjectChildTextWithoutLocalization(newItem, (stats.Distance * 100f) + "%", "InfoContainer/InfoIcon3/Text");
+                    GameObjectHelper.SetObjectChildTextWithoutLocalization(newItem, (stats.Distance * 100f).ToString("0") + "%", "InfoContainer/InfoIcon3/Text");
 
                     // Weapons show their bonus as an image instead of text.
                     newItem.transform.Find("InfoContainer/InfoIcon4/Text").gameObject.SetActive(false);
@@ -196,9 +196,9 @@ public class HelpController : MonoBehaviour {
                         // Reload bonus is written with a minus and other bonuses with a plus. A
                         // BonusValue of 0.25 reads "... - 25%" or "... + 25%".
                         if (stats.Bonus == MouseBonusEnum.Reload) {
-                            shotDescription = String.Format("{0} - {1}%", shotDescription, (stats.BonusValue * 100f));
+                            shotDescription = String.Format("{0} - {1:0}%", shotDescription, (stats.BonusValue * 100f));
                         } else if (stats.Bonus != MouseBonusEnum.None) {
-                            shotDescription = String.Format("{0} + {1}%", shotDescription, (stats.BonusValue * 100f));
+                            shotDescription = String.Format("{0} + {1:0}%", shotDescription, (stats.BonusValue * 100f));
                         }
 
                         GameObjectHelper.SetObjectChildTextWithoutLocalization(newItem, stats.Health.ToString(), "InfoContainer/InfoIcon1/Text");

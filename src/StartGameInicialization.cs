@@ -25,6 +25,11 @@ public class StartGameInicialization : MonoBehaviour
 
             //init manager in order to load saved information
             var store = Assets.Scripts.Store.MiceInvasionStore.Instance;
+            var gameCenter = GameCenter.Instance;
+            if (PlayerPrefsManager.ShowSignInPage)
+            {
+                Application.LoadLevel("SignInScene");
+            }
         }
         catch (Exception)
         {

@@ -183,7 +183,7 @@ namespace Tests
                 Assert.Equal(1, Play.Get<CannonAmmoScript>("InfoBox/AmmoBox/ButtonGrapeShot").Quantity);
 
                 Assert.Equal(3, Play.Get<CannonAmmoScript>("InfoBox/AmmoBox/ButtonShell").Quantity);
-                play.Run("click InfoBox/AmmoBox/ButtonShell", "frames 30", "tap 9 3", "key Escape");
+                play.Run("click InfoBox/AmmoBox/ButtonShell", "frames 30", "tap 9 3");
                 Assert.Equal(2, PlayerPrefsManager.ShellQuantity);
             }
         }
@@ -258,12 +258,16 @@ namespace Tests
         {
             using (var play = new Play())
             {
-                play.Run("scene StartScene", "scene SelectBackgroundScene", "click Canvas/ButtonContainer/button_1");
+                PlayerPrefsManager.TutorialShown(2);
+                play.Run("scene StartScene", "level 2");
                 Assert.True(Everyplay.IsRecording());
                 play.Fight(shots: 0);
-                play.Run("frames 200");
+                Assert.Equal("Game over", Play.Get<Text>("InfoBox/ResultBoard/ResultText").text);
                 Assert.False(Everyplay.IsRecording());
                 Assert.True(Play.Find("InfoBox/ReplayBoard").activeSelf);
+                play.Run("click InfoBox/ResultBoard/ButtonRetryLose");
+                Assert.True(Everyplay.IsRecording());
+                play.Run("key Escape");
             }
             using (var play = new Play())
             {

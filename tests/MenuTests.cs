@@ -15,9 +15,10 @@ namespace Tests
         {
             using (var play = new Play())
             {
+                PlayerPrefs.DeleteAll();
                 Assert.Contains("Canvas/Question: Do you want to sign in to Play Games to keep your scores and achievements?",
-                    play.Run("scene SignInScene", "show"));
-                Assert.True(PlayerPrefsManager.ShowSignInPage);
+                    play.Run("scene StartScene", "show"));
+                Assert.Equal("SignInScene", Application.loadedLevelName);
                 Assert.Contains("Social: signed in", play.Run("click Canvas/YesButton"));
                 Assert.Equal("StartScene", Application.loadedLevelName);
                 Assert.True(GameCenter.Instance.GetIsSignedIn);
@@ -26,15 +27,19 @@ namespace Tests
 
                 Engine.Reset();
                 typeof(GameCenter).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-                Assert.True(GameCenter.Instance.GetIsSignedIn);
+                Assert.Contains("Social: signed in", play.Run("scene StartScene"));
+                Assert.Equal("StartScene", Application.loadedLevelName);
             }
             using (var play = new Play())
             {
-                play.Run("scene SignInScene", "click Canvas/NoButton");
+                PlayerPrefs.DeleteAll();
+                play.Run("scene StartScene", "click Canvas/NoButton");
                 Assert.Equal("StartScene", Application.loadedLevelName);
                 Assert.False(GameCenter.Instance.GetIsSignedIn);
                 Assert.False(PlayerPrefsManager.AutomaticSignIn);
                 Assert.False(PlayerPrefsManager.ShowSignInPage);
+                play.Run("scene StartScene");
+                Assert.Equal("StartScene", Application.loadedLevelName);
             }
         }
 
@@ -121,9 +126,12 @@ namespace Tests
             using (var play = new Play())
             {
                 PlayerPrefsManager.UnlockMouse(MouseType.Sergeant);
+                PlayerPrefsManager.UnlockMouse(MouseType.Drummer);
+                PlayerPrefsManager.UnlockWeapon(CannonShot.GrapeShot);
                 string mice = play.Run("help Mice", "show");
                 Assert.Contains("Canvas/Title: Mice", mice);
-                Assert.Contains("Canvas/Panel/Sergeant/InfoContainer/InfoIcon4/Text: Health + 30", mice);
+                Assert.Contains("Canvas/Panel/Sergeant/InfoContainer/InfoIcon4/Text: Health + 30%", mice);
+                Assert.Contains("Canvas/Panel/Drummer/InfoContainer/InfoIcon4/Text: Reload - 15%", mice);
                 Assert.Contains("Canvas/Panel/Sergeant/InfoContainer/InfoIcon1/Text: 110", mice);
                 Assert.Contains("Canvas/Panel/Officer/ItemTitle: ???", mice);
                 Assert.True(Play.Find("Canvas/Panel/Officer/Panel/Text").activeSelf);
@@ -131,6 +139,7 @@ namespace Tests
 
                 string weapons = play.Run("help Weapons", "show");
                 Assert.Contains("Canvas/Panel/Shell/InfoContainer/InfoIcon1/Text: 250 / 150", weapons);
+                Assert.Contains("Canvas/Panel/GrapeShot/InfoContainer/InfoIcon3/Text: 60%", weapons);
                 Assert.Contains("Canvas/Panel/ChainShot/InfoContainer/InfoIcon1/Text: ???", weapons);
                 Assert.True(Play.Find("Canvas/Panel/Shell/InfoContainer/InfoIcon4/ImageBonus").activeSelf);
                 Assert.Equal("14", Play.Get<Image>("Canvas/Panel/Shell/InfoContainer/InfoIcon4/ImageBonus").sprite.name);
@@ -145,6 +154,10 @@ namespace Tests
                     Assert.Equal(cards[i - 1].localPosition.y - board - 40f, cards[i].localPosition.y);
                 }
                 Assert.Equal(542 + Text.LineHeight + 70 - (542 - 150), cards[0].Find("Board").GetComponent<RectTransform>().sizeDelta.y);
+
+                Assert.Contains("InfoBox/Tutorial/Panel/InfoContainer/InfoIcon4/Text: Health + 30%", play.Run("level 5", "show InfoBox/Tutorial"));
+                Assert.Contains("InfoBox/Tutorial/Panel/InfoContainer/InfoIcon4/Text: Reload - 15%", play.Run("level 20", "show InfoBox/Tutorial"));
+                Assert.Contains("InfoBox/Tutorial/Panel/InfoContainer/InfoIcon3/Text: 60%", play.Run("level 3", "show InfoBox/Tutorial"));
             }
         }
     }

@@ -15,8 +15,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>A fresh player: a new data folder, no preferences, a fresh engine and game state,
-    /// and the host that the commands go through.</summary>
+    /// <summary>A fresh player: a new data folder, no preferences but the sign-in question answered,
+    /// a fresh engine and game state, and the host that the commands go through.</summary>
     public sealed class Play : IDisposable
     {
         private readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -31,6 +31,7 @@ namespace Tests
             Environment.SetEnvironmentVariable("GAME_SEED", "7");
             Engine.Reset();
             PlayerPrefs.DeleteAll();
+            PlayerPrefsManager.ShowSignInPage = false;
             StoreInventory.Reset();
             foreach (Type type in new[] { typeof(AchievementsRules), typeof(MiceInvasionStore), typeof(GameCenter) })
             {

@@ -52,6 +52,11 @@ namespace Tests
                 Assert.Equal(new Color(0.968f, 1.0f, 0.69f), Play.Get<Text>("Canvas/MenuButtons/LocalButton/Text").color);
                 string[] local = Play.Get<Text>("Canvas/LocalScore/txtPoints").text.Split(Environment.NewLine);
                 Assert.Equal(new[] { "350", "0", "0", "0", "0", "0", "0", "0", "0", "0", "" }, local);
+
+                LoseSurvival(play, 1050);
+                play.Run("scene ScoreScene");
+                places = Play.Get<Text>("Canvas/GlobalScore/Panel/txtPlaces").text.Split(Environment.NewLine);
+                Assert.Equal("<color=#fcff00>1.", places.Single(p => p.StartsWith("<color")));
             }
         }
 

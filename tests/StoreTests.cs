@@ -178,6 +178,10 @@ namespace Tests
                 Assert.True(Play.Find("Defender").activeSelf);
                 Assert.Null(Play.Find("InfoBox").transform.Find("BonusBoard"));
                 Assert.Equal(ProductShowcaseEnum.Shell, Play.Get<ResultBoard>("InfoBox/ResultBoard").ProductShowCase);
+
+                play.Run("click InfoBox/AmmoBox/ButtonShell", "frames 30", "tap 9 3", "frames 60", "tap 9 3", "board bonus Shell");
+                int more = int.Parse(Play.Get<Text>("InfoBox/BonusBoard/Description").text.Split(' ')[2]);
+                Assert.Equal(4 + added - 2 + more, Play.Get<CannonAmmoScript>("InfoBox/AmmoBox/ButtonShell").Quantity);
             }
         }
 

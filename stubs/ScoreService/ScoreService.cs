@@ -1,7 +1,7 @@
 // Stand-in for the game's score server: a small HTTP server on 127.0.0.1 at a free port answering
 // the two calls the game makes. AddScore stores a score; GetScore answers the stored scores of that
-// game in descending order: the first ten, then the asking user's best row when it is placed lower.
-// Scores live while the service runs.
+// game in descending order: the first ten, then the asking user's best row when none of the first
+// ten is theirs. Scores live while the service runs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,8 +77,8 @@ namespace ScoreService
             var ordered = scores.Where(s => s.game == game).OrderByDescending(s => s.score).ThenBy(s => s.id)
                 .Select((s, i) => new { Name = s.name, UserId = s.userId, ScoreId = s.id, Score = s.score, Order = i + 1 }).ToList();
             var rows = ordered.Take(10).ToList();
-            var own = ordered.Skip(10).FirstOrDefault(r => r.UserId == userId);
-            if (own != null)
+            var own = ordered.FirstOrDefault(r => r.UserId == userId);
+            if (own != null && own.Order > 10)
             {
                 rows.Add(own);
             }

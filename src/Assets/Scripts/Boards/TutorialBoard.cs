@@ -110,11 +110,11 @@ namespace Assets.Scripts.Boards
                 {
                     // Reload bonus is shown as a reduction, others as an increase; a BonusValue of
                     // 0.25 shows "- 25%" or "+ 25%".
-                    bonusText = string.Format("{0} - {1}%", bonusText, unitStats.BonusValue * 100);
+                    bonusText = string.Format("{0} - {1:0}%", bonusText, unitStats.BonusValue * 100);
                 }
                 else if(unitStats.Bonus != MouseBonusEnum.None)
                 {
-                    bonusText = string.Format("{0} + {1}%", bonusText, unitStats.BonusValue * 100);
+                    bonusText = string.Format("{0} + {1:0}%", bonusText, unitStats.BonusValue * 100);
                 }
 
                 // Drummer uses icon 6 for damage instead of icon 7.
@@ -136,7 +136,7 @@ namespace Assets.Scripts.Boards
                 iconsIds = new int[4] { 4, 1, 8, 0 };
 
                 iconsValues = new string[4] { shotStats.Damage.ToString() + " / " + shotStats.SecondaryDamage.ToString(),
-                    shotStats.Reload.ToString(), string.Format("{0}%", shotStats.Distance * 100), null};
+                    shotStats.Reload.ToString(), string.Format("{0:0}%", shotStats.Distance * 100), null};
                 InfoIcons[3].transform.Find("Text").gameObject.SetActive(false);
                 Transform t = InfoIcons[3].transform.Find("ImageBonus");
                 if (t != null)
