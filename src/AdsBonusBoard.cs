@@ -91,11 +91,13 @@ public class AdsBonusBoard : MonoBehaviour
     public void ClickOk()
     {
         ShowOptions options = new ShowOptions();
-        // The callback ignores the result, so the bonus is granted whether the ad finished, was
-        // skipped or failed.
+        // The bonus is granted only for a video that was watched to the end.
         options.resultCallback = result =>
         {
-            AddBonus();
+            if (result == ShowResult.Finished)
+            {
+                AddBonus();
+            }
             AdsBonusBoardClose();
         };
         Advertisement.Show(null, options);

@@ -358,7 +358,7 @@ public class Attacker : MonoBehaviour
     {
         if (CurrentState != MouseState.Running)
         {
-            var secondsToWait = ((UnityEngine.Random.value * _reload) + delay) * _reload;
+            var secondsToWait = (UnityEngine.Random.value * _reload) + delay;
             Invoke("Shoot", secondsToWait);
 
             CurrentState = MouseState.Shooting;

@@ -139,7 +139,7 @@ public class GameManager : MonoBehaviour
                     AchievementsRules.Instance.LevelGameOver();
                 }
             }
-            if (SceneObjectsKeeper.Singleton.Waves.Count == 0)
+            else if (SceneObjectsKeeper.Singleton.Waves.Count == 0)
             {
                 if (IsSurvival)
                 {
@@ -222,7 +222,7 @@ public class GameManager : MonoBehaviour
                 // the board travels between x = -147 (hidden) and x = 0 (shown).
                 float calcPosition = (int)slideState * Time.deltaTime * 200;
                 rectTransform.anchoredPosition = new Vector3(calcPosition + rectTransform.anchoredPosition.x, rectTransform.anchoredPosition.y, 1f);
-                if (rectTransform.anchoredPosition.x >= 0f)
+                if (slideState == SlideAnimationEnum.SlideIn && rectTransform.anchoredPosition.x >= 0f)
                 {
                     slideState = SlideAnimationEnum.Wait;
                     waitingStart = Time.time;

@@ -8,7 +8,7 @@ using SmartLocalization;
 /// flushes them on a normal quit.
 /// </summary>
 public class PlayerPrefsManager : MonoBehaviour {
-	private static readonly string SCORE_KEY = "score";
+	private static readonly string SCORE_KEY = "last_score";
 	private static readonly string VOLUME_LEVEL_KEY = "volume";
 	private static readonly string SETTINGS_SOUND = "settings_sound";
 	private static readonly string SETTINGS_MUSIC_KEY = "settings_music";

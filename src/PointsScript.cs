@@ -34,9 +34,7 @@ public class PointsScript : MonoBehaviour
 		{
 			gameObject.transform.position = new Vector3(gameObject.transform.position.x,
 				gameObject.transform.position.y + (2 * Time.deltaTime), gameObject.transform.position.z);
-            // Green and blue are passed in swapped order, so the tint changes for any color where
-            // they differ.
-            textComponent.color = new Color(textComponent.color.r, textComponent.color.b, textComponent.color.g, textComponent.color.a - (1.5f * Time.deltaTime));
+            textComponent.color = new Color(textComponent.color.r, textComponent.color.g, textComponent.color.b, textComponent.color.a - (1.5f * Time.deltaTime));
 		}
 	}
 
@@ -48,7 +46,7 @@ public class PointsScript : MonoBehaviour
 			Destroy();
 			return;
 		}
-        textComponent.color = new Color(textComponent.color.r, textComponent.color.b, textComponent.color.g, 1f);
+        textComponent.color = new Color(textComponent.color.r, textComponent.color.g, textComponent.color.b, 1f);
         textComponent.text = "+" + points.ToString();
 
         textComponent.enabled = true;

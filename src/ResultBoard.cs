@@ -34,7 +34,7 @@ public class ResultBoard : StoreBase
     public int CountOfStars { get; set; }
 
     private bool _runStarsAnimation = false;
-    private Color _starYellow = new Color(255, 204, 0);
+    private Color _starYellow = new Color(1f, 0.8f, 0f);
     private float _starAnimationSpeed = 3f;
 
     void Start()
@@ -66,7 +66,7 @@ public class ResultBoard : StoreBase
                     if (t != null)
                     {
                         t.gameObject.SetActive(false);
-                        GameObject.Destroy(t);
+                        GameObject.Destroy(t.gameObject);
                     }
                 }
                 ProductBought(productBought[i]);

@@ -274,12 +274,12 @@ public class WaveGroupManager : MonoBehaviour
         if (SceneObjectsKeeper.Singleton.Waves == null || SceneObjectsKeeper.Singleton.Waves.Count == 0)
             return;
 
-        var shooting = false;
         for (int index = 0; index < SceneObjectsKeeper.Singleton.Waves.Count; index++)
         {
             var wave = SceneObjectsKeeper.Singleton.Waves[index];
             if (wave.transform.position.y < MinimumPosToShoot)
             {
+                var shooting = false;
                 for (int i = 0; i < wave.GetWaveAttackers.Count; i++)
                 {
                     var attacker = wave.GetWaveAttackers[i];
@@ -313,8 +313,7 @@ public class WaveGroupManager : MonoBehaviour
                     }
                 }
 
-                // shooting is never reset between waves, so once any wave aims, every later wave
-                // in the loop is also marked Shooting.
+                // A wave with no aiming attacker is idled.
                 if (shooting)
                 {
                     wave.GroupState = MouseState.Shooting;

@@ -109,7 +109,7 @@ namespace Tests
                 Assert.Equal(stars, result.CountOfStars);
                 for (int i = 0; i < 3; i++)
                 {
-                    Assert.Equal(i < stars, result.Stars[i].GetComponent<Image>().color == new Color(255, 204, 0));
+                    Assert.Equal(i < stars, result.Stars[i].GetComponent<Image>().color == new Color(1f, 0.8f, 0f));
                     Assert.Equal(1f, result.Stars[i].transform.localScale.x);
                 }
                 Assert.False(File.Exists(Helper.GetLevelXMLPath(1)));
@@ -385,6 +385,21 @@ namespace Tests
                 Assert.Contains(newMice, a => a.GetMouseType == MouseType.Sergeant);
                 Assert.True(newMice.All(a => a.GetMouseType <= MouseType.Sergeant));
                 Assert.True(newMice.GroupBy(a => (a.ParentWave, a.WaveRowIndex)).All(r => r.Count() <= 3));
+
+                PlayerPrefsManager.UnlockMouse(MouseType.Officer);
+                PlayerPrefsManager.UnlockMouse(MouseType.Drummer);
+                Waves.GenerateMouseCount = 250;
+                Waves.CurrentWave = 0;
+                Waves.CreateWavesByCount(3);
+                Assert.Contains(Mice, a => a.GetMouseType > MouseType.Sergeant);
+                Assert.Equal(6, SceneObjectsKeeper.Singleton.Waves.Count);
+                SceneObjectsKeeper.Singleton.Waves.ToList().ForEach(w => w.gameObject.SetActive(false));
+                for (int i = 0; i < 2; i++)
+                {
+                    Waves.CurrentWave = 0;
+                    Waves.CreateWavesByCount(3);
+                }
+                Assert.Equal(6, Play.Find("AttackersContainer/Attackers").transform.childCount);
             }
         }
 

@@ -159,7 +159,7 @@ namespace Tests
             using (var play = new Play())
             {
                 var level = new Level("level7", 7) { CurrentScore = 420, CatLives = 100, CurrentCatLives = 55, CurrentCatPosition = new Vector3(4, 3, 0) };
-                level.Informations.Add(new Unit(2, 1));
+                level.Informations.Add(new Unit(2, MouseType.Sergeant));
                 level.Informations.Add(new Shot(1, 2));
                 level.Informations.Add(new Story("Story.Level1", 3, "Story.Level1.Detail", "Images/Comics/comics_1"));
                 var wave = new Wave(4) { HasBonus = true, CurrentPosition = new Vector3(1, 30, 0) };

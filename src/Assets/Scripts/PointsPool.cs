@@ -29,7 +29,11 @@ namespace Assets.Scripts
             // Sets the color on the prefab itself, so every instance made afterwards inherits it.
             GameObjectHelper.SetTextColor(this.PointsPrefab, color);
 
-            // First create the backup list.
+            // First create the backup list, once; a pool enabled again keeps its entries.
+            if (points != null)
+            {
+                return;
+            }
             points = new List<GameObject>();
 
             for (int i = 0; i < pooledAmount; i++)

@@ -372,6 +372,7 @@ namespace Assets.Scripts
                 waveGroup = Instantiate(MouseWavePrefab, position, Quaternion.identity) as GameObject;
                 waveGroup.SetActive(false);
                 waveGroup.transform.parent = Attackers.transform;
+                wavesPool.Add(waveGroup);
             }
 
             waveGroup.transform.localScale = new Vector3(1, 1, 1);
@@ -432,8 +433,9 @@ namespace Assets.Scripts
         }
 
         /// <summary>
-        /// Picks a rank by mouse count. Under 50 only Private appears. Each later band up to 200
-        /// adds one unlocked rank, since Random.Range(0, n) returns 0..n-1.
+        /// Picks a rank by mouse count. Under 50 only Private appears. Each later band up to 150
+        /// adds one unlocked rank, since Random.Range(0, n) returns 0..n-1; past its band the
+        /// highest unlocked rank stays.
         /// </summary>
         private MouseType GetNewMouseType()
         {
@@ -443,15 +445,15 @@ namespace Assets.Scripts
             {
                 numberRange = 1;
             }
-            else if (PlayerPrefsManager.IsMouseUnlocked(MouseType.Sergeant) && generatedMousecount < 100)
+            else if (PlayerPrefsManager.IsMouseUnlocked(MouseType.Sergeant) && (generatedMousecount < 100 || !PlayerPrefsManager.IsMouseUnlocked(MouseType.Officer)))
             {
                 numberRange = 2;
             }
-            else if (PlayerPrefsManager.IsMouseUnlocked(MouseType.Officer) && generatedMousecount < 150)
+            else if (PlayerPrefsManager.IsMouseUnlocked(MouseType.Officer) && (generatedMousecount < 150 || !PlayerPrefsManager.IsMouseUnlocked(MouseType.Drummer)))
             {
                 numberRange = 3;
             }
-            else if (PlayerPrefsManager.IsMouseUnlocked(MouseType.Drummer) && generatedMousecount < 200)
+            else if (PlayerPrefsManager.IsMouseUnlocked(MouseType.Drummer))
             {
                 numberRange = 4;
             }

@@ -16,7 +16,7 @@ namespace Assets.Scripts.XMLEntities
             this.Kind = rank;
         }
 
-        public Shot(int id, MouseType rank)
+        public Shot(int id, CannonShot rank)
         {
             this.ID = id;
             this.Kind = (int)rank;

@@ -16,7 +16,7 @@ namespace Assets.Scripts.XMLEntities
             this.Rank = rank;
         }
 
-        public Unit(int id, CannonShot rank)
+        public Unit(int id, MouseType rank)
         {
             this.ID = id;
             this.Rank = (int)rank;
