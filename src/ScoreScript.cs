@@ -62,12 +62,18 @@ public class ScoreScript : MonoBehaviour
 
         yield return www;
 
-        if (www.error == null)
+        try
         {
-            List<RenvoNixScoreDetail> scores = JsonScoreHelper.GetScores(www.text);
-            CreateTable(scores,true);
+            if (www.error == null)
+            {
+                List<RenvoNixScoreDetail> scores = JsonScoreHelper.GetScores(www.text);
+                CreateTable(scores,true);
+            }
         }
-        www.Dispose();
+        finally
+        {
+            www.Dispose();
+        }
         
     }
 

@@ -182,11 +182,11 @@ namespace Assets.Scripts.Boards
             }
             else if (info.GetInfoType() == TutorialEnum.Tutorial)
             {
-                sprite = _tutorialSprite;
+                sprite = Resources.Load<Sprite>(info.GetImagePath());
             }
             else if (info.GetInfoType() == TutorialEnum.Story)
             {
-                sprite = _storySprite;
+                sprite = Resources.Load<Sprite>(info.GetImagePath());
             }
 
             if (sprite != null)
