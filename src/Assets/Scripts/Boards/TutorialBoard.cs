@@ -37,9 +37,6 @@ namespace Assets.Scripts.Boards
         private Sprite[] _units;
         private Sprite[] _shots;
 
-        private Sprite _tutorialSprite;
-        private Sprite _storySprite;
-
         private int shownInformationId;
 
         private bool isHightSet;
@@ -224,14 +221,6 @@ namespace Assets.Scripts.Boards
                     {
                         _shots = Resources.LoadAll<Sprite>(info.GetImagePath());
                     }
-                }
-                else if (info.GetInfoType() == TutorialEnum.Story)
-                {
-                    _storySprite = Resources.Load<Sprite>(info.GetImagePath());
-                }
-                else if (info.GetInfoType() == TutorialEnum.Tutorial)
-                {
-                    _tutorialSprite = Resources.Load<Sprite>(info.GetImagePath());
                 }
             }
             if (isIcons)
