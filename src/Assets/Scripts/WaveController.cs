@@ -36,7 +36,7 @@ namespace Assets.Scripts
         /// <summary>
         /// Column numbers a generated mouse can take. Each row draws from these without repeats.
         /// </summary>
-        private int[] numberArray = new[] { 1, 2, 3, 4, 5, 6, 7, 8 };
+        private int[] columnNumbers = new[] { 1, 2, 3, 4, 5, 6, 7, 8 };
 
         string waveNameFormat = "WaveGroup{0}";
         /// <summary>
@@ -162,8 +162,8 @@ namespace Assets.Scripts
         /// </summary>
         public void IniticalizeWaves(List<Wave> waves)
         {
-            int num = 0;
-            int num2 = 0;
+            int highestPlacedId = 0;
+            int placedCount = 0;
 
             // Sorting keeps placement order, currentWaveId and the GetRange split consistent with
             // wave IDs.
@@ -196,18 +196,18 @@ namespace Assets.Scripts
                 wgm.HasBonus = wave.HasBonus;               
                 wgm.InitBonus();
 
-                if (num < wave.ID)
+                if (highestPlacedId < wave.ID)
                 {
-                    num = wave.ID;
+                    highestPlacedId = wave.ID;
                 }
 
-                num2++;
+                placedCount++;
             }
             // currentWaveId becomes the highest placed ID, the wave whose descent gates the next
             // spawn.
-            this.currentWaveId = num;
-            // num2 counts placed waves. Only the unplaced tail of the sorted list remains pending.
-            this.levelWaves = waves.GetRange(num2, waves.Count - num2);
+            this.currentWaveId = highestPlacedId;
+            // Only the unplaced tail of the sorted list remains pending.
+            this.levelWaves = waves.GetRange(placedCount, waves.Count - placedCount);
         }
 
         /// <summary>
@@ -314,8 +314,8 @@ namespace Assets.Scripts
             // Ceiling(2.4)=3 gives 1 or 2 mice. With range 1 the count is 1 to 7.
             int amount = UnityEngine.Random.Range(1, (int)System.Math.Ceiling( 8.0 * range));
 
-            System.Collections.Generic.List<Assets.Scripts.XMLEntities.MouseFigure> mice = new System.Collections.Generic.List<Assets.Scripts.XMLEntities.MouseFigure>();
-            List<int> currentnumbers = numberArray.ToList();
+            List<MouseFigure> mice = new List<MouseFigure>();
+            List<int> freeColumns = columnNumbers.ToList();
 
             for (int i = 0; i < amount; i++)
             {
@@ -323,14 +323,14 @@ namespace Assets.Scripts
                 // can appear.
                 generatedMousecount++;
 
-                int randomIndex = UnityEngine.Random.Range(0, currentnumbers.Count);
-                int numberNo = currentnumbers[randomIndex];
+                int randomIndex = UnityEngine.Random.Range(0, freeColumns.Count);
+                int column = freeColumns[randomIndex];
 
-                MouseFigure mouseFigure = new MouseFigure(numberNo, row, GetNewMouseType());
+                MouseFigure mouseFigure = new MouseFigure(column, row, GetNewMouseType());
                 mice.Add(mouseFigure);
 
                 // Removing the chosen column keeps columns unique within a row.
-                currentnumbers.RemoveAt(randomIndex);
+                freeColumns.RemoveAt(randomIndex);
             }
 
             return mice;
