@@ -15,7 +15,7 @@ public class GameManager : MonoBehaviour
     public static GameManager Instance = null;
     public static int Score = 0;
     public static bool IsGameStopped = false;
-    public static int FightScene = 2;
+    public static int FightScene = (int)FightSceneEnum.Kitchen;
     public static int LevelNumber = -1;
     public static int NumberOfLevels = 46;
     public static bool IsSurvival = true;
@@ -298,13 +298,13 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public static int UpdateScore(int score)
     {
-        int randomBonus = 0;
+        int modifierBonus = 0;
         lock (_lock)
         {
-            randomBonus = (int)(_scoreModifierValue * score);
+            modifierBonus = (int)(_scoreModifierValue * score);
             _scoreModifierValue = 0;
         }
-        int finalScore = score + randomBonus;
+        int finalScore = score + modifierBonus;
         if (finalScore < 5)
         {
             finalScore = 5;
@@ -323,7 +323,7 @@ public class GameManager : MonoBehaviour
     {
         // Full marks are the level's max score plus the full-health bonus, e.g. 1000 with ratio 1
         // gives 2000: 3 stars from 1700, 2 from 1300, otherwise 1.
-        int maxScore = (int)(_maxLevelScore + (float)(_maxLevelScore * _lifeRatio));
+        int maxScore = (int)(_maxLevelScore + _maxLevelScore * _lifeRatio);
         if (resultScore >= maxScore * 0.85f)
         {
             return 3;
@@ -357,7 +357,7 @@ public class GameManager : MonoBehaviour
             if (!IsGameStopped)
             {
                 Defender catDefender = SceneObjectsKeeper.Singleton.CatDefender;
-                Assets.Scripts.XMLEntities.Level currentGame = new Assets.Scripts.XMLEntities.Level();
+                Level currentGame = new Level();
                 if (IsSurvival)
                 {
                     currentGame.Name = "survival";
@@ -403,8 +403,7 @@ public class GameManager : MonoBehaviour
                 for (int i = 0; i < SceneObjectsKeeper.Singleton.Waves.Count; i++)
                 {
                     WaveGroupManager waveManager = SceneObjectsKeeper.Singleton.Waves[i];
-                    int waveRowIndex = waveManager.WaveID;
-                    Wave wave = new Wave(waveRowIndex);
+                    Wave wave = new Wave(waveManager.WaveID);
                     wave.CurrentPosition = waveManager.transform.position;
                     wave.HasBonus = waveManager.HasBonus;
                     List<Attacker> waveAttackers = waveManager.GetWaveAttackers;
