@@ -320,15 +320,15 @@ public class PlayerPrefsManager : MonoBehaviour {
     }
 
     public static void UnlockMouse( MouseType mouseType ) {
-        // Skips the write when the mouse is already unlocked, including type 0.
+        // Skips the write when the mouse is already unlocked, including Private.
         if ( !IsMouseUnlocked( mouseType ) ) {
             PlayerPrefs.SetInt( UNLOCKED_MOUSE + (int)mouseType, 1 );
         }
     }
 
     public static bool IsMouseUnlocked( MouseType mouseType ) {
-        // The mouse with value 0 is always available.
-        if ( (int)mouseType == 0 ) {
+        // Private is always available.
+        if ( mouseType == MouseType.Private ) {
             return true;
         }
         return ( PlayerPrefs.GetInt( UNLOCKED_MOUSE + (int)mouseType ) == 1 );
@@ -341,8 +341,8 @@ public class PlayerPrefsManager : MonoBehaviour {
     }
     
     public static bool IsWeaponUnlocked( CannonShot shot ) {
-        // The weapon with value 0 and Shell are always available, whatever is stored.
-        if ( (int)shot == 0 || shot == CannonShot.Shell) {
+        // RoundShot and Shell are always available, whatever is stored.
+        if ( shot == CannonShot.RoundShot || shot == CannonShot.Shell) {
             return true;
         }
         return ( PlayerPrefs.GetInt( UNLOCKED_WEAPON + (int)shot ) == 1 );

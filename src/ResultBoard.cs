@@ -380,9 +380,9 @@ public class ResultBoard : StoreBase
                 if (ProductShowCase == ProductShowcaseEnum.Shell)
                 {
                     Sprite[] shellSprites = Resources.LoadAll<Sprite>(Helper.GetShotInfoPath());
-                    // The shell image is the fifth sprite of the shot sheet, so that sheet must
-                    // hold at least five sprites.
-                    itemImage = shellSprites[4];
+                    // The shot sheet is indexed by CannonShot, so it must hold a sprite for
+                    // Shell.
+                    itemImage = shellSprites[(int)CannonShot.Shell];
                 }
                 else
                 {

@@ -62,17 +62,17 @@ public class SettingUniform : MonoBehaviour
             {
                 switch (UniformType)
                 {
-                    case 0:
-                        spriteIndex = 7;
+                    case (int)MouseUniformEnum.British:
+                        spriteIndex = (int)ProductSpriteEnum.MiceBritish;
                         break;
-                    case 1:
-                        spriteIndex = 0;
+                    case (int)MouseUniformEnum.Italian:
+                        spriteIndex = (int)ProductSpriteEnum.MiceItalian;
                         break;
-                    case 2:
-                        spriteIndex = 1;
+                    case (int)MouseUniformEnum.Walkdeck:
+                        spriteIndex = (int)ProductSpriteEnum.MiceWalkdeck;
                         break;
-                    case 3:
-                        spriteIndex = 2;
+                    case (int)MouseUniformEnum.Wurzbourg:
+                        spriteIndex = (int)ProductSpriteEnum.MiceWurzbourg;
                         break;
                 }
 
@@ -81,14 +81,14 @@ public class SettingUniform : MonoBehaviour
             {
                 switch (UniformType)
                 {
-                    case 0:
-                        spriteIndex = 6;
+                    case (int)CatUniformEnum.French01:
+                        spriteIndex = (int)ProductSpriteEnum.CatBasic;
                         break;
-                    case 1:
-                        spriteIndex = 5;
+                    case (int)CatUniformEnum.French02:
+                        spriteIndex = (int)ProductSpriteEnum.CatFrench;
                         break;
-                    case 2:
-                        spriteIndex = 4;
+                    case (int)CatUniformEnum.Hanover:
+                        spriteIndex = (int)ProductSpriteEnum.CatHanover;
                         break;
                 }
             }

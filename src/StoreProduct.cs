@@ -104,11 +104,11 @@ public class StoreProduct
     {
         get
         {
-            // Every shell pack shares sprite index 8; other products use their LocalID value, so
+            // Every shell pack shares the Shell sprite; other products use their LocalID value, so
             // the enum order must match the sprite order.
             if (ProductId.ToLower().StartsWith("shell"))
             {
-                return 8;
+                return (int)ProductSpriteEnum.Shell;
             }
             return (int)LocalID;
         }

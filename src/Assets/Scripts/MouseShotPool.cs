@@ -44,13 +44,13 @@ namespace Assets.Scripts
             if (shots == null && particles == null)
             {
                 var color = Color.green;
-                // Shot tint depends on the fight scene: 1 is yellow, 2 is black, any other value
-                // is green.
-                if (GameManager.FightScene == 2)
+                // Shot tint depends on the fight scene: Garden is yellow, Kitchen is black, any
+                // other scene is green.
+                if (GameManager.FightScene == (int)FightSceneEnum.Kitchen)
                 {
                     color = Color.black;
                 }
-                if (GameManager.FightScene == 1)
+                if (GameManager.FightScene == (int)FightSceneEnum.Garden)
                 {
                     color = Color.yellow;
                 }

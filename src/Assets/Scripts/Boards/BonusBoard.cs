@@ -37,8 +37,8 @@ namespace Assets.Scripts.Boards
                     var cannonShell = cannonAmmos.Where(a => a.ShotType == CannonShot.Shell).FirstOrDefault();
 
                     var sprites = Resources.LoadAll<Sprite>(Helper.GetShotInfoPath());
-                    // Index 4 of the shot-info sheet is the shell sprite.
-                    _itemImage.sprite = sprites[4];
+                    // The shot-info sheet is indexed by CannonShot.
+                    _itemImage.sprite = sprites[(int)CannonShot.Shell];
 
                     // Range with int arguments excludes the upper bound, so 2 to 7 shells are
                     // granted.
