@@ -20,8 +20,7 @@ public class AdsBonusBoard : MonoBehaviour
         this._image = this.transform.Find("Panel/ItemImage").GetComponent<Image>();
         this._infoBox = GameObject.Find("InfoBox");
 
-        var title = string.Empty;
-        title = LanguageManager.Instance.GetTextValue("VideoBonusBoard.Title");
+        var title = LanguageManager.Instance.GetTextValue("VideoBonusBoard.Title");
         this.transform.Find("Title").GetComponent<Text>().text = title;
     }
 

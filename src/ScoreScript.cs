@@ -214,11 +214,10 @@ public class ScoreScript : MonoBehaviour
     /// </summary>
     private Text GetText(string name, GameObject parent)
     {
-        var txtPoints = parent.transform.Find(name);
-        if (txtPoints != null)
+        var child = parent.transform.Find(name);
+        if (child != null)
         {
-            var txt = txtPoints.gameObject.GetComponent<Text>();
-            return txt;
+            return child.gameObject.GetComponent<Text>();
         }
         return null;
     }
@@ -237,13 +236,13 @@ public class ScoreScript : MonoBehaviour
     {
         try
         {
-            String na = "............................";
+            String placeholderName = "............................";
             int[] scores = XMLHelper.DeserializeObject<int[]>(Helper.GetLocalScorePath());
             List<RenvoNixScoreDetail> detailList = new List<RenvoNixScoreDetail>();
             for (int i = 0; i < 10; i++)
             {
                 RenvoNixScoreDetail detail = new RenvoNixScoreDetail();
-                detail.Name = na;
+                detail.Name = placeholderName;
                 detail.Order = i + 1;
                 if (scores != null && scores.Length > i)
                 {

@@ -12,11 +12,10 @@ public class SignInSceneController : MonoBehaviour
     public MenuManager MenuManagerScript;
     // Use this for initialization
 	void Start () {
-	    var step = string.Empty;
-        step = LanguageManager.Instance.GetTextValue("Options.AndroidGameCenter");
+	    var serviceName = LanguageManager.Instance.GetTextValue("Options.AndroidGameCenter");
         var questionText = LanguageManager.Instance.GetTextValue("SignInScene.SignIn");
         // The localized question holds a format placeholder that receives the service name.
-        GameCenterQuestion.text = string.Format(questionText, step);
+        GameCenterQuestion.text = string.Format(questionText, serviceName);
 	}
 	
     public void ClickYes()

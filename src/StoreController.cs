@@ -80,7 +80,6 @@ public class StoreController : StoreBase
     {
         int x = 0;
         int y = 0;
-        int ang = 0;
 
         // Italian and French use a smaller title font, presumably to fit longer text.
         bool fontSizeCheck = LanguageManager.Instance.LoadedLanguage.ToLower().StartsWith("it") ||
@@ -130,7 +129,6 @@ public class StoreController : StoreBase
             }
 
             y = y - 340;
-            ang++;
         }
 
         RectTransform container = PanelContainer.transform as RectTransform;

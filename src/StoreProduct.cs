@@ -1,5 +1,4 @@
 using Assets.Scripts;
-using System.Collections.Generic;
 
 /// <summary>
 /// View model for one store item; the LocalID is derived from the product id, and sprite, text keys
@@ -23,8 +22,6 @@ public class StoreProduct
 
     // LocalId (Advert, Cat hanover, mouse walkdek etc
     public ProductSpriteEnum LocalID { get; set; }
-
-    private static Dictionary<string, int> js;
 
     public StoreProduct(string formattedPrice, string productId, string name, ProductTypeEnum type, bool bought)
     {
