@@ -27,8 +27,8 @@ public class RateUsController : MonoBehaviour {
 
     void CloseDialog()
     {
-        // Recording that the question was shown means it is presumably not asked again, whether
-        // the player rated or closed.
+        // Recording that the question was shown means it is not asked again, whether the player
+        // rated or closed.
         PlayerPrefsManager.RateUsQuestion = true;
         this.gameObject.SetActive(false);
         // The end dialogs and animation run only when a result board was assigned.

@@ -4,7 +4,7 @@ namespace Assets.Scripts.StatsSettings
 {
     /// <summary>
     /// Static lookup tables for unit, shot and score tuning, filled once in the static constructor
-    /// and never changed by the shown code.
+    /// and never changed afterwards.
     /// </summary>
     public static class StatsContainer
     {
@@ -21,8 +21,8 @@ namespace Assets.Scripts.StatsSettings
             Mice.Add(MouseType.Officer, new AttackerStats(200, 20, 160, 1f, 0.3f, MouseBonusEnum.Damage));
             Mice.Add(MouseType.Drummer, new AttackerStats(150, 0, 150, 0f, 0.15f, MouseBonusEnum.Reload));
 
-            // The last argument is -1 for RoundShot and Shell and a positive number for the other
-            // shots; the shown code does not say what it stands for.
+            // The last argument is the production time in physics steps: -1 for RoundShot and
+            // Shell, which are never produced, and a positive number for the other shots.
             CannonShots.Add(CannonShot.RoundShot, new CannonShotStats(80, 0, 1f, 0.5f, CannonShotBonusEnum.None, -1));
             CannonShots.Add(CannonShot.GrapeShot, new CannonShotStats(80, 80, 0.6f, 0.65f, CannonShotBonusEnum.TwoByTwo, 300));
             CannonShots.Add(CannonShot.ChainShot, new CannonShotStats(120, 120, 0.72f, 0.7f, CannonShotBonusEnum.TwoByOne, 900));
