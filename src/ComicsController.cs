@@ -108,9 +108,9 @@ public class ComicsController : MonoBehaviour
         // A zero width or height keeps the prefab's own size for that side.
         if (width != 0 || height != 0)
         {
-            RectTransform textSize = comicsText.GetComponent<RectTransform>();
-            Vector2 newWidth = new Vector2((width == 0 ? textSize.rect.width : width) , (height == 0 ? textSize.rect.height : height));
-            textSize.sizeDelta = newWidth;
+            RectTransform textRect = comicsText.GetComponent<RectTransform>();
+            Vector2 newSize = new Vector2((width == 0 ? textRect.rect.width : width) , (height == 0 ? textRect.rect.height : height));
+            textRect.sizeDelta = newSize;
         }
 
         return comicsText;
